@@ -56,6 +56,8 @@ public static class Example
         var interventions = Object.FindObjectOfType<MLAgentsController>().navMetrics.numInterventions;
         WriteLine($"demo set: {intervention.bodyDemoInPlay.name}, {intervention.handDemoInPlay.name}; interventions: {interventions}");
         Print("gesture", Snapshot(intervention.TakeGestureSnapshot));
+        intervention.SpawnInterventionModel(new Vector3(4, 0, -2));
+        Print("intervention", Snapshot(intervention.TakeInterventionSnapshot));
 
         intervention.requireIntervention = false;
         intervention.SetupDemo(false);

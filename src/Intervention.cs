@@ -80,6 +80,17 @@ public class Intervention : MonoBehaviour
 
     public void SpawnInterventionModel(Vector3 position)
     {
+        activeInterventionGO = Instantiate(interventionModel, position, Quaternion.identity);
+        interventionGameObject = activeInterventionGO;
+
+        //the copy's joints by name, in trackedJoints order
+        var joints = new List<Transform>(activeInterventionGO.GetComponentsInChildren<Transform>());
+        interventionHipT = joints.Find(t => t.gameObject.name == "Hips");
+        observedInterventionTs.Clear();
+        foreach (var item in trackedJoints)
+        {
+            observedInterventionTs.Add(joints.Find(t => t.gameObject.name == item));
+        }
     }
 
     public void SetupDemo(bool useNewGestures)

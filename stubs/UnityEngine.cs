@@ -25,6 +25,14 @@ public class Object
 {
     public string name;
     public static T FindObjectOfType<T>() where T : Object => GameObject.scene.SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+
+    public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
+    {
+        var copy = original.transform.Copy(null);
+        copy.position = position;
+        copy.rotation = rotation;
+        return copy.gameObject;
+    }
 }
 
 public class GameObject : Object
@@ -42,6 +50,7 @@ public class GameObject : Object
 
     public static GameObject Find(string name) => scene.Find(go => go.name == name);
     public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
+    public T[] GetComponentsInChildren<T>() where T : Component => components.OfType<T>().Concat(transform.children.SelectMany(child => child.gameObject.GetComponentsInChildren<T>())).ToArray();
 
     public T AddComponent<T>() where T : Component, new()
     {
@@ -80,6 +89,16 @@ public class Transform : Component
         parent = newParent;
         newParent.children.Add(this);
         position = world;
+    }
+
+    internal Transform Copy(Transform copyParent)
+    {
+        var copy = new GameObject(gameObject.name).transform;
+        copy.parent = copyParent;
+        copy.offset = offset;
+        copy.rotation = rotation;
+        children.ForEach(child => copy.children.Add(child.Copy(copy)));
+        return copy;
     }
 }
 

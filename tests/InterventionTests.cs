@@ -51,4 +51,19 @@ public class InterventionTests
         Assert.Equal("Body", body.runtimeAnimatorController.name);
         Assert.Equal("Hand", hand.runtimeAnimatorController.name);
     }
+
+    [Fact]
+    public void InterventionSnapshotTakesTheLastSpawnedCopy()
+    {
+        var hand = intervention.interventionModel.GetComponentsInChildren<Transform>().First(t => t.gameObject.name == "RightHand");
+        var rotation = hand.rotation = new Quaternion(0.5f, 0.1f, 0.5f, 0.7f);
+        intervention.SpawnInterventionModel(new Vector3(9, 9, 9));
+        var position = new Vector3(4, 0, -2);
+        intervention.SpawnInterventionModel(position);
+        hand.rotation = Quaternion.identity;
+
+        var floats = Example.Snapshot(intervention.TakeInterventionSnapshot);
+        Assert.Equal(intervention.interventionInPlay ? 1 : 0, floats[0]);
+        AssertSnapshot(floats, 1, position, position + new Vector3(0, 1, 0), "RightHand", rotation);
+    }
 }
