@@ -3,7 +3,7 @@ using Unity.MLAgents.Sensors;
 using UnityEngine;
 using static System.Console;
 
-//the start: plays Unity's part
+//plays Unity's part
 public static class Example
 {
     static GameObject Body(string name, Vector3 position)
